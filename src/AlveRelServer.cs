@@ -479,7 +479,7 @@ namespace BibliotecaLorrelinAlveRel.Common
             {
                 reg = new EvsabexRegTCP();
                 (reg as EvsabexRegTCP).EnderecoIP = ((IPEndPoint)ob.Client.RemoteEndPoint).Address.ToString();
-                (reg as EvsabexRegTCP).PathExe = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase).Replace("file:\\", "");
+                (reg as EvsabexRegTCP).PathExe = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase).Replace("file:\\", "").Replace("file:", "");
             }
 
             if (AtivarLog)
@@ -820,7 +820,7 @@ namespace BibliotecaLorrelinAlveRel.Common
                                         break;
                                     case "reinf":
                                         prop = servico.GetType().GetProperty("TipoInscricaoContribuinte");
-                                        prop.SetValue(servico, regTCP.TipoInscricaoContribuinte);
+                                        prop.SetValue(servico, (byte)regTCP.TipoInscricaoContribuinte);
                                         prop = servico.GetType().GetProperty("NumeroInscricaoContribuinte");
                                         prop.SetValue(servico, regTCP.NumeroInscricaoContribuinte);
                                         prop = servico.GetType().GetProperty("NumeroProtocoloFechamento");

@@ -14,7 +14,7 @@ namespace BibliotecaLorrelinAlveRel.Common
         {
             // CodeBase is a URI; stripping the scheme prefix turns it into a local directory path,
             // so logs land beside the assembly.
-            string logArquivo = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).Replace("file:\\", "");
+            string logArquivo = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).Replace("file:\\", "").Replace("file:", "");
 
             // The file name comes from the local date, e.g. 20240315.log, so a new file starts at
             // midnight.

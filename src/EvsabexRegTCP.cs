@@ -22,6 +22,7 @@ namespace BibliotecaLorrelinAlveRel.Common
                 {
                     case "nfe3":
                     case "nfe4":
+                    case "nfce4":
                     case "cte4":
                     case "mdfe":
                     case "cte":

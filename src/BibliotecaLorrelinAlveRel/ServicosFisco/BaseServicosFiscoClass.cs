@@ -192,7 +192,7 @@ namespace BibliotecaLorrelinAlveRel.ServicosFisco
             List<string> wsProducao = new List<string>();
             List<string> wsHomologacao = new List<string>();
             string DirPath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-            DirPath = DirPath.Replace(@"file:\", "");
+            DirPath = DirPath.Replace(@"file:\", "").Replace("file:", "");
             string FilePath = System.IO.Path.Combine(DirPath, @"schemas\ws_producao.txt");
             string FilePathHomologacao = System.IO.Path.Combine(DirPath, @"schemas\ws_homologacao.txt");
             CarregarArquivo(wsProducao, FilePath);

@@ -1,0 +1,9 @@
+namespace BibliotecaLorrelinAlveRel.Common
+{
+    public enum TpSeverity
+    {
+        logSeverityInformation,
+        logSeverityWarning,
+        logSeverityError
+    }
+}
