@@ -8,6 +8,9 @@ namespace BibliotecaLorrelinAlveRel.Common
     /// </summary>
     public class EvsabexLogApp
     {
+        // Each client is served on its own thread; two writers at once on the same file would fail.
+        private static readonly object fTravaArquivo = new object();
+
         #region Métodos
 
         public void GravarLog(string logMensagem, TpSeverity tpLog = TpSeverity.logSeverityInformation)
@@ -25,6 +28,7 @@ namespace BibliotecaLorrelinAlveRel.Common
                 System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(logArquivo));
             }
 
+            lock (fTravaArquivo)
             using (System.IO.StreamWriter Sw = new System.IO.StreamWriter(logArquivo, true))
             {
                 // A severity outside these three cases writes nothing, but the file is still

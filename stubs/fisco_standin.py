@@ -103,7 +103,7 @@ class Handler(BaseHTTPRequestHandler):
         self.wfile.write(data)
 
     def rest(self, body):
-        if not (self.path.startswith("/recepcao/lotes") or self.path.startswith("/consulta/")):
+        if "/recepcao/lotes" not in self.path and "/consulta/" not in self.path:
             return self.answer(404, "application/xml", "<erro>rota desconhecida %s</erro>" % self.path)
         ret = ET.Element("retStandIn")
         ET.SubElement(ret, "metodo").text = self.command

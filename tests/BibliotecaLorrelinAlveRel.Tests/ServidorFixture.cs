@@ -22,6 +22,7 @@ namespace BibliotecaLorrelinAlveRel.Tests
         private readonly Process standIn;
 
         public int Porta { get; }
+        public int PortaStandIn { get; }
         public string Thumbprint { get; }
 
         public ServidorFixture()
@@ -29,7 +30,7 @@ namespace BibliotecaLorrelinAlveRel.Tests
             string stubs = PastaStubs();
             Thumbprint = Executar("bash", Path.Combine(stubs, "certificado-teste.sh")).Trim();
 
-            int portaStandIn = PortaLivre();
+            int portaStandIn = PortaStandIn = PortaLivre();
             string schemas = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "schemas");
             Directory.CreateDirectory(schemas);
             string enderecos = File.ReadAllText(Path.Combine(stubs, "ws_homologacao.txt")).Replace("127.0.0.1:8089", "127.0.0.1:" + portaStandIn);
