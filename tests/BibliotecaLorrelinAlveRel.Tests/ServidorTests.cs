@@ -21,7 +21,8 @@ namespace BibliotecaLorrelinAlveRel.Tests
 
             Assert.Equal(("Informe", "2024-02-01"), resposta);
             string log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "logs", DateTime.Now.ToString("yyyyMMdd") + ".log");
-            Assert.Contains("executou o comando versao", File.ReadAllText(log));
+            using (StreamReader leitor = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                Assert.Contains("executou o comando versao", leitor.ReadToEnd());
         }
 
         [Fact]

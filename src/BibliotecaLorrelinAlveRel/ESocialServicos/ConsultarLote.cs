@@ -3,7 +3,6 @@ using System.Web.Services;
 using System.Web.Services.Description;
 using System.Web.Services.Protocols;
 using System.Xml;
-using System.Xml.Serialization;
 
 namespace BibliotecaLorrelinAlveRel.ESocialServicos.ConsultarLote
 {
