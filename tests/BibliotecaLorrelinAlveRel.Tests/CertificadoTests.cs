@@ -32,6 +32,16 @@ namespace BibliotecaLorrelinAlveRel.Tests
         }
 
         [Fact]
+        public void CarregaOCertificadoPeloSubject()
+        {
+            var resposta = servidor.Enviar(null, "carregacertificadobysubject", ("asubject", "EMPRESA TESTE LTDA:12345678000195"));
+
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(resposta.Texto);
+            Assert.Contains("CN=EMPRESA TESTE LTDA:12345678000195", doc.SelectSingleNode("/CarregaCertificado/Certificado/Subject").InnerText);
+        }
+
+        [Fact]
         public void ThumbprintDesconhecidoRespondeErro()
         {
             var resposta = servidor.Enviar(null, "carregacertificadobythumbprint", ("athumbprint", "00112233445566778899AABBCCDDEEFF00112233"));
