@@ -44,8 +44,12 @@ touch index.txt
 # A new CA subject each run, so that a chain never picks another run's CA key.
 openssl req -x509 -newkey rsa:2048 -nodes -sha256 -days 365 -config ext.cnf -extensions ac_ext \
   -subj "/C=BR/O=ICP-Brasil/CN=AC TESTE $(openssl rand -hex 8)" -keyout ca.key -out ca.pem 2>/dev/null
-openssl req -new -newkey rsa:2048 -nodes -config ext.cnf \
-  -subj "/C=BR/O=ICP-Brasil/CN=EMPRESA TESTE LTDA:$CNPJ" -keyout key.pem -out cert.csr 2>/dev/null
+# Mono drops a stored key whose d, dP, dQ or qInv starts with a zero byte: make keys until none is a byte short.
+until openssl genrsa -traditional -out key.pem 2048 2>/dev/null &&
+  [ "$(openssl asn1parse -in key.pem | awk -F: '/INTEGER/{printf "%d ", length($NF)/2}')" = "1 256 3 256 128 128 128 128 128 " ]
+do :; done
+openssl req -new -key key.pem -config ext.cnf \
+  -subj "/C=BR/O=ICP-Brasil/CN=EMPRESA TESTE LTDA:$CNPJ" -out cert.csr 2>/dev/null
 openssl x509 -req -in cert.csr -CA ca.pem -CAkey ca.key -set_serial 0x$(openssl rand -hex 8) -sha256 \
   -days 365 -extfile ext.cnf -extensions ext -out cert.pem 2>/dev/null
 openssl ca -gencrl -config ext.cnf -keyfile ca.key -cert ca.pem -crlexts crl_ext -out ca.crl.pem 2>/dev/null
