@@ -9,6 +9,7 @@ using System.Reflection;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Xml;
 using BibliotecaLorrelinAlveRel.ServicosFisco;
 using BibliotecaLorrelinAlveRel.Utils;
@@ -169,6 +170,7 @@ namespace BibliotecaLorrelinAlveRel.Common
                 string ipO;
                 if (reg != null) ipO = (reg as EvsabexRegTCP).EnderecoIP;
                 else ipO = ((IPEndPoint)ob.Client.RemoteEndPoint).Address.ToString() + " *";
+                dados = Regex.Replace(dados, "(\u0001(asenhacertificado|password|senhahash)\u0004\u0002)[^\u0003]*", "$1****", RegexOptions.IgnoreCase);
                 logApp.GravarLog("Cliente " + ipO + " dados capturados " + dados, TpSeverity.logSeverityInformation);
             }
         }
@@ -441,6 +443,9 @@ namespace BibliotecaLorrelinAlveRel.Common
                         break;
                     case "numeroinscricaoestabelecimento":
                         regTCP.NumeroInscricaoEstabelecimento = valor;
+                        break;
+                    case "numeroinscricaoprestador":
+                        regTCP.NumeroInscricaoPrestador = valor;
                         break;
                     case "urlbase":
                         regTCP.UrlBase = valor;

@@ -17,7 +17,6 @@ namespace BibliotecaLorrelinAlveRel.Common
         public EvsabexTCPServer(int porta)
         {
             _server = new TcpListener(IPAddress.Any, porta);
-            threadServer = new Thread(new ThreadStart(Running));
         }
         public void Iniciar()
         {
@@ -26,6 +25,7 @@ namespace BibliotecaLorrelinAlveRel.Common
                 _server.Start();
                 _isRunning = true;
                 if (EvtStart != null) EvtStart(this);
+                threadServer = new Thread(new ThreadStart(Running));
                 threadServer.Start();
             }
         }
@@ -235,6 +235,7 @@ namespace BibliotecaLorrelinAlveRel.Common
                 }
             }
             EvtDisconnect?.Invoke(this, ref reg, client);
+            client.Close();
         }
     }
 }

@@ -335,6 +335,9 @@ namespace BibliotecaLorrelinAlveRel.Common
 
                 if (NumeroInscricaoTomador.Equals(""))
                     throw new Exception("Falta informar o número de inscrição do Tomador!");
+
+                if (NumeroInscricaoPrestador.Equals(""))
+                    throw new Exception("Falta informar o número de inscrição do Prestador!");
             }
 
             // Every event except R1000, R1050, R1070 and R3010 uses the period in its route.
@@ -366,8 +369,6 @@ namespace BibliotecaLorrelinAlveRel.Common
                 case "R2010":
                     return ChamarMetodo("GET", TipoRegistroEvento + TipoInscricaoContribuinte + "/" + NumeroInscricaoContribuinte + "/" + PeriodoApuracao + "/" + TipoInscricaoEstabelecimento + "/" + NumeroInscricaoEstabelecimento + "/" + CnpjPrestador, "");
                 case "R2020":
-                    // NumeroInscricaoPrestador goes into the route without a check, so an empty
-                    // value produces an empty segment.
                     return ChamarMetodo("GET", TipoRegistroEvento + TipoInscricaoContribuinte + "/" + NumeroInscricaoContribuinte + "/" + PeriodoApuracao + "/" + NumeroInscricaoPrestador + "/" + TipoInscricaoTomador + "/" + NumeroInscricaoTomador, "");
                 case "R2030":
                 case "R2040":

@@ -32,6 +32,17 @@ namespace BibliotecaLorrelinAlveRel.Tests
         }
 
         [Fact]
+        public void CarregaOCertificadoPeloThumbprintCopiadoComEspacos()
+        {
+            string comEspacos = System.Text.RegularExpressions.Regex.Replace(servidor.Thumbprint, "..(?!$)", "$0 ");
+            var resposta = servidor.Enviar(null, "carregacertificadobythumbprint", ("athumbprint", comEspacos));
+
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(resposta.Texto);
+            Assert.Equal(servidor.Thumbprint, doc.SelectSingleNode("/CarregaCertificado/Certificado/Thumbprint").InnerText);
+        }
+
+        [Fact]
         public void CarregaOCertificadoPeloSubject()
         {
             var resposta = servidor.Enviar(null, "carregacertificadobysubject", ("asubject", "EMPRESA TESTE LTDA:12345678000195"));
@@ -80,6 +91,12 @@ namespace BibliotecaLorrelinAlveRel.Tests
 
             var adulterado = servidor.Enviar(null, "verificaassinatura", ("axml", assinado.Texto.Replace("<nNF>1</nNF>", "<nNF>2</nNF>")));
             Assert.Equal(("Erro", "Erro ao Verificar Assinatura"), adulterado);
+        }
+
+        [Fact]
+        public void VerificaAssinaturaDeXmlSemAssinaturaRespondeErro()
+        {
+            Assert.Equal(("Erro", "Erro ao Verificar Assinatura"), servidor.Enviar(null, "verificaassinatura", ("axml", Nota)));
         }
 
         [Fact]

@@ -59,6 +59,15 @@ namespace BibliotecaLorrelinAlveRel.Tests
         }
 
         [Fact]
+        public void R2020LevaAInscricaoDoPrestadorNaRota()
+        {
+            var resposta = Enviar("restreinfconsultarrecibo", ("tiporegistro", "R2020"), ("tipoinscricaocontribuinte", "1"), ("numeroinscricaocontribuinte", "12345678"),
+                ("periodoapuracao", "2024-01"), ("numeroinscricaoprestador", "11222333000144"), ("tipoinscricaotomador", "1"), ("numeroinscricaotomador", "98765432000100"));
+
+            Assert.Contains("<rota>/consulta/reciboevento/R2020/1/12345678/2024-01/11222333000144/1/98765432000100</rota>", resposta.Texto);
+        }
+
+        [Fact]
         public void R2010SemCnpjDoPrestadorRespondeErro()
         {
             var resposta = Enviar("restreinfconsultarrecibo", ("tiporegistro", "R2010"), ("tipoinscricaocontribuinte", "1"), ("numeroinscricaocontribuinte", "12345678"),

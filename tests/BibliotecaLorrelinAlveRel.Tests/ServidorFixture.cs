@@ -51,6 +51,11 @@ namespace BibliotecaLorrelinAlveRel.Tests
         /// </summary>
         public (string Tipo, string Texto) Enviar(string tipo, string comando, params (string Nome, string Valor)[] parametros)
         {
+            return EnviarPara(Porta, tipo, comando, parametros);
+        }
+
+        public static (string Tipo, string Texto) EnviarPara(int porta, string tipo, string comando, params (string Nome, string Valor)[] parametros)
+        {
             StringBuilder requisicao = new StringBuilder();
             if (tipo != null)
                 requisicao.Append((char)0x05).Append(tipo).Append((char)0x06);
@@ -58,7 +63,7 @@ namespace BibliotecaLorrelinAlveRel.Tests
                 requisicao.Append((char)0x01).Append(p.Nome).Append((char)0x04).Append((char)0x02).Append(p.Valor).Append((char)0x03);
             requisicao.Append((char)0x0F).Append(comando).Append((char)0x0E);
 
-            using (TcpClient cliente = new TcpClient("127.0.0.1", Porta))
+            using (TcpClient cliente = new TcpClient("127.0.0.1", porta))
             {
                 NetworkStream stream = cliente.GetStream();
                 stream.ReadTimeout = 60000;
@@ -104,7 +109,7 @@ namespace BibliotecaLorrelinAlveRel.Tests
             }
         }
 
-        private static int PortaLivre()
+        public static int PortaLivre()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -135,7 +135,7 @@ namespace BibliotecaLorrelinAlveRel.ServicosFisco
             X509Certificate2Collection collection;
             if (pTipo == X509FindType.FindByThumbprint)
             {
-                string Thumbprint = Regex.Replace(pValue, @"[^\da-fA-F\u0000-\u007F]", string.Empty).ToUpper();
+                string Thumbprint = Regex.Replace(pValue, @"[^\da-fA-F]", string.Empty).ToUpper();
                 collection = (X509Certificate2Collection)store.Certificates.Find(pTipo, Thumbprint, true);
                 //aqui entro caso o certificado não seja encontrado com thumbprint
                 if (collection.Count == 0)
@@ -681,8 +681,8 @@ namespace BibliotecaLorrelinAlveRel.ServicosFisco
 
             foreach (X509Certificate2 certificate in collection)
             {
-                var thumb = Regex.Replace(certificate.Thumbprint, @"[^da-fA-F\u0000-\u007F]", string.Empty).ToUpper();
-                var thumb2 = Regex.Replace(pThumbPrint, @"[^\da-fA-F\u0000-\u007F]", string.Empty).ToUpper();
+                var thumb = Regex.Replace(certificate.Thumbprint, @"[^\da-fA-F]", string.Empty).ToUpper();
+                var thumb2 = Regex.Replace(pThumbPrint, @"[^\da-fA-F]", string.Empty).ToUpper();
                 if (thumb == thumb2)
                 {
                     fCertificadoThumbPrint = pThumbPrint;
@@ -891,7 +891,8 @@ namespace BibliotecaLorrelinAlveRel.ServicosFisco
             if (pNS != "")
             {
                 XmlReaderSettings settings = new XmlReaderSettings();
-                settings.Schemas.Add(pNS, new XmlTextReader(pXSDFilename));
+                using (XmlTextReader xsd = new XmlTextReader(pXSDFilename))
+                    settings.Schemas.Add(pNS, xsd);
                 settings.ValidationType = ValidationType.Schema;
                 settings.ValidationEventHandler += new ValidationEventHandler(ValidationCallBack);
 
@@ -900,6 +901,7 @@ namespace BibliotecaLorrelinAlveRel.ServicosFisco
                 XmlReader reader = XmlReader.Create(new XmlNodeReader(xDoc), settings);
                 ListaErros.Clear();
                 while (reader.Read()) ;
+                reader.Close();
                 return (ListaErros.Count() == 0);
             }
             return false;
@@ -927,6 +929,8 @@ namespace BibliotecaLorrelinAlveRel.ServicosFisco
             doc.LoadXml(pArquivo);
             SignedXml signedXml = new SignedXml(doc);
             XmlNodeList nodeList = doc.GetElementsByTagName("Signature");
+            if (nodeList.Count == 0)
+                return false;
 
             //Populando a string de retorno
             txtSignXML = ((XmlElement)nodeList[0]).OuterXml.ToString();
