@@ -266,7 +266,7 @@ namespace BibliotecaLorrelinAlveRel.Common
             {
                 string msg = FuncoesUtils.MontaMensagemXML(FuncoesUtils.TpMensagemXML.tpErro, "Ocorreu um erro: " + ex.Message);
                 NetworkStream st = ob.GetStream();
-                Byte[] bytes = new UTF8Encoding().GetBytes((char)2 + msg + (char)3);
+                Byte[] bytes = new UTF8Encoding().GetBytes(EvsabexTCPServer.InicioDado + msg + EvsabexTCPServer.FimDado);
                 st.Write(bytes, 0, bytes.Length);
                 st.Flush();
             }
@@ -546,7 +546,7 @@ namespace BibliotecaLorrelinAlveRel.Common
                     try
                     {
                         string resposta;
-                        string auxExcecao;
+                        string dadoAssinado;
                         switch (comando.ToLower())
                         {
                             case "carregarcertificado":
@@ -632,11 +632,11 @@ namespace BibliotecaLorrelinAlveRel.Common
                                 retorno = resposta;
                                 break;
                             case "assinardado":
-                                auxExcecao = servico.AssinarDado(regTCP.XMLParametro);
-                                if (auxExcecao == null)
+                                dadoAssinado = servico.AssinarDado(regTCP.XMLParametro);
+                                if (dadoAssinado == null)
                                     retorno = FuncoesUtils.MontaMensagemXML(FuncoesUtils.TpMensagemXML.tpErro, "Erro ao Assinar dado");
                                 else
-                                    retorno = FuncoesUtils.MontaMensagemXML(FuncoesUtils.TpMensagemXML.tpInforme, auxExcecao);
+                                    retorno = FuncoesUtils.MontaMensagemXML(FuncoesUtils.TpMensagemXML.tpInforme, dadoAssinado);
                                 break;
                             case "assinarxml":
                                 assinado = servico.AssinarXML(regTCP.XMLParametro);
@@ -679,7 +679,7 @@ namespace BibliotecaLorrelinAlveRel.Common
                                 }
                                 break;
                             case "getcnpjcertificado":
-                                resposta = (regTCP.ServWs as BaseServicosFiscoClass).GetCNPJCertificado();
+                                resposta = servico.GetCNPJCertificado();
                                 retorno = FuncoesUtils.MontaMensagemXML(FuncoesUtils.TpMensagemXML.tpInforme, resposta);
                                 break;
                             case "listarcertificados":
@@ -1047,7 +1047,7 @@ namespace BibliotecaLorrelinAlveRel.Common
                         }
 
 
-                        buff = encoding.GetBytes((char)2 + retorno + (char)3);
+                        buff = encoding.GetBytes(EvsabexTCPServer.InicioDado + retorno + EvsabexTCPServer.FimDado);
                         st.Write(buff, 0, buff.Length);
                         st.Flush();
 
@@ -1057,7 +1057,7 @@ namespace BibliotecaLorrelinAlveRel.Common
                         try
                         {
                             retorno = FuncoesUtils.MontaMensagemXML(FuncoesUtils.TpMensagemXML.tpErro, "Metodo:" + comando + " Erro:" + ex.Message);
-                            buff = encoding.GetBytes((char)2 + retorno + (char)3);
+                            buff = encoding.GetBytes(EvsabexTCPServer.InicioDado + retorno + EvsabexTCPServer.FimDado);
                             st.Write(buff, 0, buff.Length);
                             st.Flush();
                         }
@@ -1068,7 +1068,7 @@ namespace BibliotecaLorrelinAlveRel.Common
                 else
                 {
                     retorno = FuncoesUtils.MontaMensagemXML(FuncoesUtils.TpMensagemXML.tpErro, "Metodo:" + comando + " Erro:Comando não existe");
-                    buff = encoding.GetBytes((char)2 + retorno + (char)3);
+                    buff = encoding.GetBytes(EvsabexTCPServer.InicioDado + retorno + EvsabexTCPServer.FimDado);
                     st.Write(buff, 0, buff.Length);
                     st.Flush();
                 }
