@@ -274,14 +274,14 @@ namespace BibliotecaLorrelinAlveRel.Common
 
         }
 
-        private void ServerTCP_EvtDisconnect(object sender, ref object dados, TcpClient ob)
+        private void ServerTCP_EvtDisconnect(object sender, ref object reg, TcpClient ob)
         {
             if (AtivarLog)
             {
                 string ipO = "";
-                if (dados != null)
+                if (reg != null)
                 {
-                    ipO = (dados as EvsabexRegTCP).EnderecoIP;
+                    ipO = (reg as EvsabexRegTCP).EnderecoIP;
                 }
                 logApp.GravarLog("Cliente " + ipO + " Disconectado", TpSeverity.logSeverityInformation);
             }

@@ -114,12 +114,7 @@ namespace BibliotecaLorrelinAlveRel.Common
             bool comandoFinalizado = false;
             string atualParametro = "";
             string atualValorParametro = "";
-            string atualComando = "";
-            string atualTipo = "";
             int segundosEspera = 5;
-            tipos.Clear();
-            dados.Clear();
-            comandos.Clear();
 
             while (true)
             {
@@ -155,7 +150,7 @@ namespace BibliotecaLorrelinAlveRel.Common
                                     byteChar == InicioTipo ||
                                     byteChar == InicioComando)
                                 {
-                                    //incio de alguma leitura (somente começa a pegar o valor, então 'não faz nada'
+                                    //início de alguma leitura (somente começa a pegar o valor, então 'não faz nada'
                                     atualValorParametro = "";
                                 }
                                 else if (byteChar == FimDado)
@@ -167,10 +162,8 @@ namespace BibliotecaLorrelinAlveRel.Common
                                 }
                                 else if (byteChar == FimComando)
                                 {
-                                    atualComando = atualValorParametro;
-                                    comandos.Add(atualComando);
+                                    comandos.Add(atualValorParametro);
                                     atualValorParametro = "";
-                                    atualComando = "";
                                 }
                                 else if (byteChar == FimParametro)
                                 {
@@ -179,10 +172,8 @@ namespace BibliotecaLorrelinAlveRel.Common
                                 }
                                 else if (byteChar == FimTipo)
                                 {
-                                    atualTipo = atualValorParametro;
-                                    tipos.Add(atualTipo);
+                                    tipos.Add(atualValorParametro);
                                     atualValorParametro = "";
-                                    atualTipo = "";
                                 }
                                 else
                                 {
@@ -199,13 +190,11 @@ namespace BibliotecaLorrelinAlveRel.Common
                             //dados capturados
                             foreach (var item in dados)
                             {
-                                string parametro = item.Key;
-                                string valor = item.Value;
-                                EvtDadosCapturados?.Invoke(this, ref reg, client, parametro, valor);
+                                EvtDadosCapturados?.Invoke(this, ref reg, client, item.Key, item.Value);
                             }
 
 
-                            //comandos da impressora
+                            //comandos
                             foreach (var comando in comandos)
                             {
                                 EvtComando?.Invoke(this, ref reg, client, comando);
@@ -221,8 +210,6 @@ namespace BibliotecaLorrelinAlveRel.Common
                                 comandos.Clear();
                                 atualParametro = "";
                                 atualValorParametro = "";
-                                atualComando = "";
-                                atualTipo = "";
                                 comandoFinalizado = false;
                             }
                             builder.Append(retorno);
