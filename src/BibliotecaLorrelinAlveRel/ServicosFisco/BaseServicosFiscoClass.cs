@@ -136,15 +136,15 @@ namespace BibliotecaLorrelinAlveRel.ServicosFisco
             if (pTipo == X509FindType.FindByThumbprint)
             {
                 string Thumbprint = Regex.Replace(pValue, @"[^\da-fA-F]", string.Empty).ToUpper();
-                collection = (X509Certificate2Collection)store.Certificates.Find(pTipo, Thumbprint, true);
+                collection = store.Certificates.Find(pTipo, Thumbprint, true);
                 //aqui entro caso o certificado não seja encontrado com thumbprint
                 if (collection.Count == 0)
                 {
-                    collection = (X509Certificate2Collection)store.Certificates.Find(X509FindType.FindByTimeValid, DateTime.Now, false);
+                    collection = store.Certificates.Find(X509FindType.FindByTimeValid, DateTime.Now, false);
                 }
             }
             else
-                collection = (X509Certificate2Collection)store.Certificates.Find(pTipo, pValue, true);
+                collection = store.Certificates.Find(pTipo, pValue, true);
 
             return collection;
         }
@@ -635,8 +635,7 @@ namespace BibliotecaLorrelinAlveRel.ServicosFisco
                 if (publicKey == null)
                     throw new Exception("Sem acesso a chave pública!");
                 SecureString senha = new SecureString();
-                char[] charSenha = SenhaCertificado.ToCharArray();
-                foreach (char c in charSenha)
+                foreach (char c in SenhaCertificado)
                 {
                     senha.AppendChar(c);
                 }
@@ -647,7 +646,7 @@ namespace BibliotecaLorrelinAlveRel.ServicosFisco
                     ProviderType = privateKey.CspKeyContainerInfo.ProviderType,
                     KeyContainerName = publicKey.CspKeyContainerInfo.KeyContainerName,
                     KeyPassword = senha,
-                    KeyNumber = 2,
+                    KeyNumber = (int)KeyNumber.Signature,
                     Flags = CspProviderFlags.UseDefaultKeyContainer | CspProviderFlags.UseExistingKey | CspProviderFlags.NoPrompt
                 };
                 RSAprov = new RSACryptoServiceProvider(RSAparam);
@@ -681,9 +680,9 @@ namespace BibliotecaLorrelinAlveRel.ServicosFisco
 
             foreach (X509Certificate2 certificate in collection)
             {
-                var thumb = Regex.Replace(certificate.Thumbprint, @"[^\da-fA-F]", string.Empty).ToUpper();
-                var thumb2 = Regex.Replace(pThumbPrint, @"[^\da-fA-F]", string.Empty).ToUpper();
-                if (thumb == thumb2)
+                var thumbCertificado = Regex.Replace(certificate.Thumbprint, @"[^\da-fA-F]", string.Empty).ToUpper();
+                var thumbInformado = Regex.Replace(pThumbPrint, @"[^\da-fA-F]", string.Empty).ToUpper();
+                if (thumbCertificado == thumbInformado)
                 {
                     fCertificadoThumbPrint = pThumbPrint;
                     return certificate;
@@ -851,7 +850,6 @@ namespace BibliotecaLorrelinAlveRel.ServicosFisco
 
                 // Create a reference to be signed.
                 Reference reference = new Reference();
-                XmlNode elemAssinado = doc.DocumentElement.FirstChild;
                 reference.Uri = "";
 
                 // Add an enveloped transformation to the reference.
@@ -933,7 +931,7 @@ namespace BibliotecaLorrelinAlveRel.ServicosFisco
                 return false;
 
             //Populando a string de retorno
-            txtSignXML = ((XmlElement)nodeList[0]).OuterXml.ToString();
+            txtSignXML = ((XmlElement)nodeList[0]).OuterXml;
 
             //carregando a tag de assinatura do documento
             signedXml.LoadXml((XmlElement)nodeList[0]);
@@ -949,7 +947,7 @@ namespace BibliotecaLorrelinAlveRel.ServicosFisco
 
         }
 
-        public string GetCNPJCertificado(System.Security.Cryptography.X509Certificates.X509Certificate2 cert = null)
+        public string GetCNPJCertificado(X509Certificate2 cert = null)
         {
             string CNPJ = string.Empty;
             if (cert == null) cert = this.Certificado;
@@ -1000,64 +998,64 @@ namespace BibliotecaLorrelinAlveRel.ServicosFisco
                 store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
             store.Open(OpenFlags.OpenExistingOnly);
 
-            X509Certificate2Collection collection = (X509Certificate2Collection)store.Certificates.Find(X509FindType.FindByTimeValid, System.DateTime.Now, false);
+            X509Certificate2Collection collection = store.Certificates.Find(X509FindType.FindByTimeValid, System.DateTime.Now, false);
             XmlDocument doc = new XmlDocument();
             doc.PreserveWhitespace = true;
             XmlNode root = doc.CreateElement("ListaCertificados");
             doc.AppendChild(root);
 
             XmlNode certificados = doc.CreateElement("Certificados");
-            XmlNode good, node;
+            XmlNode certificado, node;
             XmlAttribute attr;
             foreach (X509Certificate2 cert in collection)
             {
                 if (cert.HasPrivateKey)
                 {
-                    good = doc.CreateElement("Certificado");
+                    certificado = doc.CreateElement("Certificado");
 
                     node = doc.CreateElement("Subject");
                     node.AppendChild(doc.CreateTextNode(cert.Subject));
-                    good.AppendChild(node);
+                    certificado.AppendChild(node);
 
                     node = doc.CreateElement("FriendlyName");
                     node.AppendChild(doc.CreateTextNode(cert.FriendlyName));
-                    good.AppendChild(node);
+                    certificado.AppendChild(node);
 
                     node = doc.CreateElement("Thumbprint");
                     node.AppendChild(doc.CreateTextNode(cert.Thumbprint));
-                    good.AppendChild(node);
+                    certificado.AppendChild(node);
 
                     node = doc.CreateElement("ValidFrom");
                     node.AppendChild(doc.CreateTextNode(cert.NotBefore.ToString("dd/MM/yyyy hh:mm:ss", CultureInfo.InvariantCulture)));
-                    good.AppendChild(node);
+                    certificado.AppendChild(node);
 
                     node = doc.CreateElement("ValidUntil");
                     node.AppendChild(doc.CreateTextNode(cert.NotAfter.ToString("dd/MM/yyyy hh:mm:ss", CultureInfo.InvariantCulture)));
-                    good.AppendChild(node);
+                    certificado.AppendChild(node);
 
-                    ICspAsymmetricAlgorithm teste;
+                    ICspAsymmetricAlgorithm chavePrivada;
                     try
                     {
-                        teste = cert.PrivateKey as ICspAsymmetricAlgorithm;
+                        chavePrivada = cert.PrivateKey as ICspAsymmetricAlgorithm;
                     }
                     catch (Exception)
                     {
-                        teste = null;
+                        chavePrivada = null;
                     }
-                    if (teste != null)
+                    if (chavePrivada != null)
                     {
                         node = doc.CreateElement("Provider");
                         attr = doc.CreateAttribute("name");
-                        attr.Value = teste.CspKeyContainerInfo.ProviderName;
+                        attr.Value = chavePrivada.CspKeyContainerInfo.ProviderName;
                         node.Attributes.Append(attr);
                         attr = doc.CreateAttribute("type");
-                        attr.Value = teste.CspKeyContainerInfo.ProviderType.ToString();
+                        attr.Value = chavePrivada.CspKeyContainerInfo.ProviderType.ToString();
                         node.Attributes.Append(attr);
-                        good.AppendChild(node);
+                        certificado.AppendChild(node);
                         
                         node = doc.CreateElement("CNPJ");
                         node.AppendChild(doc.CreateTextNode(this.GetCNPJCertificado(cert)));
-                        good.AppendChild(node);
+                        certificado.AppendChild(node);
                     }
                     else
                     {
@@ -1069,14 +1067,14 @@ namespace BibliotecaLorrelinAlveRel.ServicosFisco
                         attr = doc.CreateAttribute("type");
                         attr.Value = "0";
                         node.Attributes.Append(attr);
-                        good.AppendChild(node);
+                        certificado.AppendChild(node);
 
                         node = doc.CreateElement("CNPJ");
                         node.AppendChild(doc.CreateTextNode(this.GetCNPJCertificado(cert)));
-                        good.AppendChild(node);
+                        certificado.AppendChild(node);
                     }
                    
-                    certificados.AppendChild(good);
+                    certificados.AppendChild(certificado);
                 }
             }
             root.AppendChild(certificados);
