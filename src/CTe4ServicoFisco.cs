@@ -73,55 +73,55 @@ namespace BibliotecaLorrelinAlveRel.Common
 
         public string CTeConsulta(string pXML, string pURL = "")
         {
-            CTeConsultaV4 cteConsulta2 = new CTeConsultaV4();
+            CTeConsultaV4 cteConsulta = new CTeConsultaV4();
             if (pURL != "")
             {
-                cteConsulta2.Url = pURL;
+                cteConsulta.Url = pURL;
             }
 
-            cteConsulta2.ClientCertificates.Add(Certificado);
+            cteConsulta.ClientCertificates.Add(Certificado);
 
             XmlDocument xmlCTe = new XmlDocument();
 
             // LoadXml throws on malformed input before any request is sent.
             xmlCTe.LoadXml(pXML);
 
-            return cteConsulta2.cteConsultaCT(xmlCTe).OuterXml;
+            return cteConsulta.cteConsultaCT(xmlCTe).OuterXml;
         }
 
         public string CTeRecepcaoEvento(string pXML, string pURL = "")
         {
-            CTeRecepcaoEventoV4 cteConsulta2 = new CTeRecepcaoEventoV4();
+            CTeRecepcaoEventoV4 cteRecepcaoEvento = new CTeRecepcaoEventoV4();
             if (pURL != "")
             {
-                cteConsulta2.Url = pURL;
+                cteRecepcaoEvento.Url = pURL;
             }
 
-            cteConsulta2.ClientCertificates.Add(Certificado);
+            cteRecepcaoEvento.ClientCertificates.Add(Certificado);
 
             XmlDocument xmlCTe = new XmlDocument();
 
             xmlCTe.LoadXml(pXML);
 
-            return cteConsulta2.cteRecepcaoEvento(xmlCTe).OuterXml;
+            return cteRecepcaoEvento.cteRecepcaoEvento(xmlCTe).OuterXml;
         }
 
         public string CTeStatusServico(string pXML, string pURL = "")
         {
-            CTeStatusServicoV4 cteStatus2 = new CTeStatusServicoV4();
+            CTeStatusServicoV4 cteStatusServico = new CTeStatusServicoV4();
 
             if (pURL != "")
             {
-                cteStatus2.Url = pURL;
+                cteStatusServico.Url = pURL;
             }
 
-            cteStatus2.ClientCertificates.Add(Certificado);
+            cteStatusServico.ClientCertificates.Add(Certificado);
 
             XmlDocument xmlCTe = new XmlDocument();
 
             xmlCTe.LoadXml(pXML);
 
-            return cteStatus2.cteStatusServicoCT(xmlCTe).OuterXml;
+            return cteStatusServico.cteStatusServicoCT(xmlCTe).OuterXml;
         }
     }
 }

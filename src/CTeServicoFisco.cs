@@ -81,16 +81,16 @@ namespace BibliotecaLorrelinAlveRel.Common
 
         public string CTeStatusServico(string pXML, string pURL = "")
         {
-            CteStatusServico cteStatus2 = new CteStatusServico();
+            CteStatusServico cteStatusServico = new CteStatusServico();
             if (pURL != "")
             {
-                cteStatus2.Url = pURL;
+                cteStatusServico.Url = pURL;
             }
 
-            cteStatus2.ClientCertificates.Add(Certificado);
+            cteStatusServico.ClientCertificates.Add(Certificado);
 
             CTeServicos.CTeStatusServico.cteCabecMsg cab = new CTeServicos.CTeStatusServico.cteCabecMsg();
-            cteStatus2.cteCabecMsgValue = cab;
+            cteStatusServico.cteCabecMsgValue = cab;
             cab.cUF = CUF;
             cab.versaoDados = VersaoDados;
 
@@ -98,7 +98,7 @@ namespace BibliotecaLorrelinAlveRel.Common
 
             xmlCTe.LoadXml(pXML);
 
-            return cteStatus2.cteStatusServicoCT(xmlCTe).OuterXml;
+            return cteStatusServico.cteStatusServicoCT(xmlCTe).OuterXml;
         }
 
         /// <summary>
@@ -128,15 +128,15 @@ namespace BibliotecaLorrelinAlveRel.Common
 
         public string CTeConsultaProtocolo(string pXML, string pURL = "")
         {
-            CteConsulta cteConsulta2 = new CteConsulta();
+            CteConsulta cteConsulta = new CteConsulta();
             if (pURL != "")
             {
-                cteConsulta2.Url = pURL;
+                cteConsulta.Url = pURL;
             }
-            cteConsulta2.ClientCertificates.Add(Certificado);
+            cteConsulta.ClientCertificates.Add(Certificado);
 
             CTeServicos.CTeConsulta.cteCabecMsg cab = new CTeServicos.CTeConsulta.cteCabecMsg();
-            cteConsulta2.cteCabecMsgValue = cab;
+            cteConsulta.cteCabecMsgValue = cab;
             cab.cUF = CUF;
             cab.versaoDados = VersaoDados;
 
@@ -144,7 +144,7 @@ namespace BibliotecaLorrelinAlveRel.Common
 
             xmlCTe.LoadXml(pXML);
 
-            return cteConsulta2.cteConsultaCT(xmlCTe).OuterXml;
+            return cteConsulta.cteConsultaCT(xmlCTe).OuterXml;
         }
 
         public string CTeRecepcaoEvento(string pXML, string pURL = "")
@@ -166,8 +166,7 @@ namespace BibliotecaLorrelinAlveRel.Common
 
             xmlCTe.LoadXml(pXML);
 
-            var resultado = cteRecepcaoEvento.cteRecepcaoEvento(xmlCTe).OuterXml;
-            return resultado;
+            return cteRecepcaoEvento.cteRecepcaoEvento(xmlCTe).OuterXml;
         }
     }
 }

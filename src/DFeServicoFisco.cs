@@ -36,11 +36,10 @@ namespace BibliotecaLorrelinAlveRel.Common
 
             cteDistDFeInteresse.ClientCertificates.Add(Certificado);
 
-            XmlDocument xmlNfes = new XmlDocument();
+            XmlDocument xmlCTes = new XmlDocument();
             // LoadXml throws on malformed XML before a request is made.
-            xmlNfes.LoadXml(pXML);
-            var resultado = cteDistDFeInteresse.cteDistDFeInteresse(xmlNfes).OuterXml;
-            return resultado;
+            xmlCTes.LoadXml(pXML);
+            return cteDistDFeInteresse.cteDistDFeInteresse(xmlCTes).OuterXml;
         }
 
         public string NFeDistribuicaoDFe(string pXML, string pURL = "")
@@ -56,8 +55,7 @@ namespace BibliotecaLorrelinAlveRel.Common
 
             XmlDocument xmlNfes = new XmlDocument();
             xmlNfes.LoadXml(pXML);
-            var resultado = nfeDistDFeInteresse.nfeDistDFeInteresse(xmlNfes).OuterXml;
-            return resultado;
+            return nfeDistDFeInteresse.nfeDistDFeInteresse(xmlNfes).OuterXml;
         }
 
         public string DFeRecepcaoEvento(string pXML, string pURL = "")
@@ -82,8 +80,7 @@ namespace BibliotecaLorrelinAlveRel.Common
 
             XmlDocument xmlNfes = new XmlDocument();
             xmlNfes.LoadXml(pXML);
-            var resultado = recepcaoEvento.nfeRecepcaoEvento(xmlNfes).OuterXml;
-            return resultado;
+            return recepcaoEvento.nfeRecepcaoEvento(xmlNfes).OuterXml;
         }
 
         /// <summary>
@@ -101,8 +98,7 @@ namespace BibliotecaLorrelinAlveRel.Common
 
             XmlDocument xmlNfes = new XmlDocument();
             xmlNfes.LoadXml(pXML);
-            var resultado = recepcaoEvento.nfeRecepcaoEventoNF(xmlNfes).OuterXml;
-            return resultado;
+            return recepcaoEvento.nfeRecepcaoEventoNF(xmlNfes).OuterXml;
         }
     }
 }

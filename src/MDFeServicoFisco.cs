@@ -24,10 +24,10 @@ namespace BibliotecaLorrelinAlveRel.Common
 
             ws.ClientCertificates.Add(this.Certificado);
 
-            MDFeServicos.MDFeRecepcao.mdfeCabecMsg c = new MDFeServicos.MDFeRecepcao.mdfeCabecMsg();
-            ws.mdfeCabecMsgValue = c;
-            c.cUF = CUF;
-            c.versaoDados = VersaoDados;
+            MDFeServicos.MDFeRecepcao.mdfeCabecMsg cab = new MDFeServicos.MDFeRecepcao.mdfeCabecMsg();
+            ws.mdfeCabecMsgValue = cab;
+            cab.cUF = CUF;
+            cab.versaoDados = VersaoDados;
 
             XmlDocument xml = new XmlDocument();
             xml.LoadXml(pXML);
@@ -42,10 +42,10 @@ namespace BibliotecaLorrelinAlveRel.Common
 
             ws.ClientCertificates.Add(this.Certificado);
 
-            MDFeServicos.MDFeRetRecepcao.mdfeCabecMsg c = new MDFeServicos.MDFeRetRecepcao.mdfeCabecMsg();
-            ws.mdfeCabecMsgValue = c;
-            c.cUF = CUF;
-            c.versaoDados = VersaoDados;
+            MDFeServicos.MDFeRetRecepcao.mdfeCabecMsg cab = new MDFeServicos.MDFeRetRecepcao.mdfeCabecMsg();
+            ws.mdfeCabecMsgValue = cab;
+            cab.cUF = CUF;
+            cab.versaoDados = VersaoDados;
 
             XmlDocument xml = new XmlDocument();
             xml.LoadXml(pXML);
@@ -61,10 +61,10 @@ namespace BibliotecaLorrelinAlveRel.Common
 
             ws.ClientCertificates.Add(this.Certificado);
 
-            MDFeServicos.MDFeRecepcaoEvento.mdfeCabecMsg c = new MDFeServicos.MDFeRecepcaoEvento.mdfeCabecMsg();
-            ws.mdfeCabecMsgValue = c;
-            c.cUF = CUF;
-            c.versaoDados = VersaoDados;
+            MDFeServicos.MDFeRecepcaoEvento.mdfeCabecMsg cab = new MDFeServicos.MDFeRecepcaoEvento.mdfeCabecMsg();
+            ws.mdfeCabecMsgValue = cab;
+            cab.cUF = CUF;
+            cab.versaoDados = VersaoDados;
 
             XmlDocument xml = new XmlDocument();
             xml.LoadXml(pXML);
@@ -80,10 +80,10 @@ namespace BibliotecaLorrelinAlveRel.Common
 
             ws.ClientCertificates.Add(this.Certificado);
 
-            MDFeServicos.MDFeConsulta.mdfeCabecMsg c = new MDFeServicos.MDFeConsulta.mdfeCabecMsg();
-            ws.mdfeCabecMsgValue = c;
-            c.cUF = CUF;
-            c.versaoDados = VersaoDados;
+            MDFeServicos.MDFeConsulta.mdfeCabecMsg cab = new MDFeServicos.MDFeConsulta.mdfeCabecMsg();
+            ws.mdfeCabecMsgValue = cab;
+            cab.cUF = CUF;
+            cab.versaoDados = VersaoDados;
 
             XmlDocument xml = new XmlDocument();
             xml.LoadXml(pXML);
@@ -99,10 +99,10 @@ namespace BibliotecaLorrelinAlveRel.Common
 
             ws.ClientCertificates.Add(this.Certificado);
 
-            MDFeServicos.MDFeStatusServico.mdfeCabecMsg c = new MDFeServicos.MDFeStatusServico.mdfeCabecMsg();
-            ws.mdfeCabecMsgValue = c;
-            c.cUF = CUF;
-            c.versaoDados = VersaoDados;
+            MDFeServicos.MDFeStatusServico.mdfeCabecMsg cab = new MDFeServicos.MDFeStatusServico.mdfeCabecMsg();
+            ws.mdfeCabecMsgValue = cab;
+            cab.cUF = CUF;
+            cab.versaoDados = VersaoDados;
 
             XmlDocument xml = new XmlDocument();
             xml.LoadXml(pXML);

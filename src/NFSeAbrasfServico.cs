@@ -29,7 +29,6 @@ namespace BibliotecaLorrelinAlveRel.Common
         {
             XmlSerializer serializer = new XmlSerializer(tipo);
             MemoryStream stream = new MemoryStream();
-            StreamWriter writer = new StreamWriter(stream);
             serializer.Serialize(stream, obj);
             stream.Position = 0;
             return new StreamReader(stream).ReadToEnd();
