@@ -26,7 +26,7 @@ namespace BibliotecaLorrelinAlveRel.Common
         /// Records an explicit UrlBase assignment so that it overrides the URL chosen from
         /// TipoAmbiente.
         /// </summary>
-        private bool isUrlBaseIsSetted;
+        private bool _urlBaseDefinida;
 
         private string _tipoRegistro;
         /// <summary>
@@ -47,22 +47,22 @@ namespace BibliotecaLorrelinAlveRel.Common
         {
             TipoServico = Utils.FuncoesUtils.TpFiscoServico.tpFiReInfRest;
             _httpClient = null;
-            isUrlBaseIsSetted = false;
+            _urlBaseDefinida = false;
         }
         #endregion
 
-        #region Propiedades
+        #region Propriedades
 
         public string UrlBase
         {
             get
             {
-                if (isUrlBaseIsSetted)
+                if (_urlBaseDefinida)
                     return _urlBase;
 
-                // Any nonzero TipoAmbiente selects production; only 0 selects the restricted
-                // environment.
-                if (TipoAmbiente != 0)
+                // Any TipoAmbiente but homologação selects production; only homologação selects
+                // the restricted environment.
+                if (TipoAmbiente != Utils.FuncoesUtils.TpAmbFisco.tpAmbHomologacao)
                     return UrlProducao;
                 else
                     return UrlProducaoRestrita;
@@ -70,7 +70,7 @@ namespace BibliotecaLorrelinAlveRel.Common
             set
             {
                 _urlBase = value;
-                isUrlBaseIsSetted = true;
+                _urlBaseDefinida = true;
             }
         }
 
@@ -254,14 +254,7 @@ namespace BibliotecaLorrelinAlveRel.Common
                         response = _httpClient.GetAsync(url).Result;
                         break;
                 }
-                if (response.IsSuccessStatusCode)
-                {
-                    retorno = response.Content.ReadAsStringAsync().Result;
-                }
-                else
-                {
-                    retorno = response.Content.ReadAsStringAsync().Result;
-                }
+                retorno = response.Content.ReadAsStringAsync().Result;
             }
             else
             {
